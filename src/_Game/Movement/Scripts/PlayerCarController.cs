@@ -38,6 +38,12 @@ public class PlayerCarController : MonoBehaviour {
 		ThisTransform = transform;
 		rb = GetComponent<Rigidbody>();
 
+		int n = PlayerPrefs.GetInt("currCar");
+		if(PlayerPrefs.HasKey("MaxSpeedCar"+n)){maxSpeed = PlayerPrefs.GetInt("MaxSpeedCar"+n);}
+		if(PlayerPrefs.HasKey("AccelerationCar"+n)){acceleration = PlayerPrefs.GetInt("AccelerationCar"+n);}
+		if(PlayerPrefs.HasKey("HandlingCar"+n)){handling = PlayerPrefs.GetInt("HandlingCar"+n);}
+		if(PlayerPrefs.HasKey("PrestigeCar"+n)){prestige = PlayerPrefs.GetInt("PrestigeCar"+n);}
+
 		gm = (FindObjectOfType(typeof(GameManager)) as GameManager);
 	}
 
