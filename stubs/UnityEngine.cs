@@ -120,7 +120,6 @@ namespace UnityEngine {
 			var r = q * new Quaternion(v.x, v.y, v.z, 0) * new Quaternion(-q.x, -q.y, -q.z, q.w);
 			return new Vector3(r.x, r.y, r.z);
 		}
-		public override string ToString() => $"({x:F2}, {y:F2}, {z:F2}, {w:F2})";
 	}
 
 	public static class Time {
@@ -180,19 +179,18 @@ namespace UnityEngine {
 
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
-		public bool isPlaying { get; private set; }
-		public void Play(){ isPlaying = true; Debug.Log("sound: " + clip.name + " plays"); }
-		public void Stop(){ isPlaying = false; }
+		public void Play(){ Debug.Log("sound: " + clip.name + " plays"); }
+		public void Stop(){ Debug.Log("sound: " + clip.name + " stops"); }
 		public void PlayOneShot(AudioClip sound){ Debug.Log("sound: " + sound.name + " plays once"); }
 	}
 
 	// The engine's own part, which the host (the program that builds the scenes) drives.
 	public static class Engine {
-		public class Coroutine { public MonoBehaviour owner; public IEnumerator routine; public float until; }
+		internal class Coroutine { public MonoBehaviour owner; public IEnumerator routine; public float until; }
 
 		public const float step = 0.02f;
 		public static Action[] levels;
-		public static readonly List<GameObject> scene = new List<GameObject>();
+		internal static readonly List<GameObject> scene = new List<GameObject>();
 		public static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 		internal static HashSet<KeyCode> lastKeys = new HashSet<KeyCode>();
 		internal static int? nextLevel;
