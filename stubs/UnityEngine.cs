@@ -137,7 +137,7 @@ namespace UnityEngine {
 
 	public static class Debug { public static void Log(object message){ Console.WriteLine(message); } }
 
-	// Kept in a file, so that money and purchases outlive the program.
+	// Kept in a file, written at the end of a frame that changed them, so that money and purchases outlive the program.
 	public static class PlayerPrefs {
 		public static string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity3d", "PlayerPrefs.txt");
 		static Dictionary<string, int> prefs;
@@ -147,11 +147,13 @@ namespace UnityEngine {
 
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);
 		public static int GetInt(string key) => Prefs.TryGetValue(key, out var value) ? value : 0;
-		public static void SetInt(string key, int value){ Prefs[key] = value; Save(); }
-		public static void DeleteAll(){ prefs = new Dictionary<string, int>(); Save(); }
+		internal static bool changed;
+		public static void SetInt(string key, int value){ Prefs[key] = value; changed = true; }
+		public static void DeleteAll(){ prefs = new Dictionary<string, int>(); changed = true; }
 		public static void Save(){
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			File.WriteAllLines(path, Prefs.Select(p => p.Key + "=" + p.Value));
+			changed = false;
 		}
 	}
 
@@ -212,7 +214,8 @@ namespace UnityEngine {
 				levels[level]();
 			}
 			Time.deltaTime = step * Time.timeScale;
-			for (var fresh = Live().Where(b => !b.awoken).ToList(); fresh.Count > 0; fresh = Live().Where(b => !b.awoken).ToList())
+			List<MonoBehaviour> fresh;
+			while ((fresh = Live().Where(b => !b.awoken).ToList()).Count > 0)
 				fresh.ForEach(b => { b.awoken = true; Send(b, "Awake"); });
 			Live().Where(b => !b.started).ToList().ForEach(b => { b.started = true; Send(b, "Start"); });
 			Live().Where(b => b.started).ToList().ForEach(b => Send(b, "FixedUpdate"));
@@ -223,6 +226,7 @@ namespace UnityEngine {
 				else if (Time.time >= c.until) { coroutines.Remove(c); Resume(c); }
 			Time.time += Time.deltaTime;
 			lastKeys = new HashSet<KeyCode>(keys);
+			if (PlayerPrefs.changed) PlayerPrefs.Save();
 		}
 
 		internal static void Resume(Coroutine c){
@@ -231,7 +235,7 @@ namespace UnityEngine {
 			coroutines.Add(c);
 		}
 
-		static IEnumerable<MonoBehaviour> Live() => scene.Where(g => g.activeSelf).SelectMany(g => g.components).OfType<MonoBehaviour>().Where(b => b.enabled && !b.destroyed);
+		static IEnumerable<MonoBehaviour> Live() => Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.enabled);
 
 		// As in Unity, an exception in a script is logged and the frame goes on.
 		static void Send(MonoBehaviour b, string message, params object[] args){
@@ -243,7 +247,7 @@ namespace UnityEngine {
 
 		// Velocity moves the bodies; two bodies, each a box 2 x 2 x 4, meet when they start to overlap.
 		static void Physics(){
-			var bodies = scene.Where(g => g.activeSelf).Select(g => g.GetComponent<Rigidbody>()).Where(r => r != null).ToList();
+			var bodies = Object.FindObjectsOfType<Rigidbody>().ToList();
 			bodies.ForEach(r => r.transform.position = r.transform.position + r.velocity * Time.deltaTime);
 			for (int i = 0; i < bodies.Count; i++)
 				for (int j = i + 1; j < bodies.Count; j++) {
