@@ -31,7 +31,6 @@ namespace UnityEngine {
 
 		public static T[] FindObjectsOfType<T>() => Engine.scene.Where(g => g.activeSelf).SelectMany(g => g.components).OfType<T>().ToArray();
 		public static T FindObjectOfType<T>() => FindObjectsOfType<T>().FirstOrDefault();
-		public static Object FindObjectOfType(Type type) => FindObjectsOfType<Object>().FirstOrDefault(type.IsInstanceOfType);
 
 		// As in Unity, a destroyed object equals null.
 		public static bool operator ==(Object a, Object b) => (a is null || a.destroyed) && (b is null || b.destroyed) || ReferenceEquals(a, b);

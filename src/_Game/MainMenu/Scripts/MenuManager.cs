@@ -320,7 +320,7 @@ public class MenuManager : MonoBehaviour {
 
 	public void Game(){
 		Application.LoadLevel(1);
-		(FindObjectOfType(typeof(LANRIDORFlurry)) as LANRIDORFlurry).pSetEventStr("Tap Play Game");
+		FindObjectOfType<LANRIDORFlurry>().pSetEventStr("Tap Play Game");
 	}
 
 	public void GameMode(int n){

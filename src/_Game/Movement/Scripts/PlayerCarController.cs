@@ -44,7 +44,7 @@ public class PlayerCarController : MonoBehaviour {
 		if(PlayerPrefs.HasKey("HandlingCar"+n)){handling = PlayerPrefs.GetInt("HandlingCar"+n);}
 		if(PlayerPrefs.HasKey("PrestigeCar"+n)){prestige = PlayerPrefs.GetInt("PrestigeCar"+n);}
 
-		gm = (FindObjectOfType(typeof(GameManager)) as GameManager);
+		gm = FindObjectOfType<GameManager>();
 	}
 
 	void Update(){
@@ -127,13 +127,13 @@ public class PlayerCarController : MonoBehaviour {
 	void OnCollisionEnter(Collision coll){
 
 		if(coll.transform.tag == "botcar" && speed > maxSpeed/2){
-			(FindObjectOfType(typeof(CameraController)) as CameraController).Speed(speed, transform.position.z);
+			FindObjectOfType<CameraController>().Speed(speed, transform.position.z);
 
 			rb.velocity = new Vector3(0, 0, 10); 
 			Wheelspeed = 0;
 			rb.AddForce(-Vector3.forward * 25, ForceMode.Impulse);
 			crash = true;
-			(FindObjectOfType(typeof(GameManager)) as GameManager).Loose();	
+			FindObjectOfType<GameManager>().Loose();	
             FindObjectOfType<SoundManager>().Sound(2);
 		}
 	}

@@ -46,7 +46,7 @@ public class PlayerMotoController : MonoBehaviour {
 		ThisTransform = transform;
 		rb = GetComponent<Rigidbody>();
 		
-		gm = (FindObjectOfType(typeof(GameManager)) as GameManager);
+		gm = FindObjectOfType<GameManager>();
 		cam = GameObject.FindGameObjectWithTag("MainCamera").transform;
 		sm = FindObjectOfType<SoundManager>();
 	}
@@ -133,12 +133,12 @@ public class PlayerMotoController : MonoBehaviour {
 
 		if(coll.transform.tag == "botcar" && speed > maxSpeed/2){
 
-			(FindObjectOfType(typeof(CameraController)) as CameraController).Speed(speed, transform.position.z);
+			FindObjectOfType<CameraController>().Speed(speed, transform.position.z);
 
 			rb.velocity = new Vector3(0, 0, 10);
 			rb.AddForce(-Vector3.forward* 25, ForceMode.Impulse);
 			crash = true;
-			(FindObjectOfType(typeof(GameManager)) as GameManager).Loose();
+			FindObjectOfType<GameManager>().Loose();
 			FindObjectOfType<SoundManager>().Sound(2);
 
 		}
