@@ -117,13 +117,13 @@ public class MenuManager : MonoBehaviour {
 		for (int i = 0; i < car.Length; i++) {if (!PlayerPrefs.HasKey("GraidCountPrestige"+i)) { PlayerPrefs.SetInt("GraidCountPrestige"+i,0); }}
 
 
-		for (int i = 0; i < 4; i++) { if (!PlayerPrefs.HasKey("BoughtMap"+i)){PlayerPrefs.SetInt("BoughtMap"+i,0); BoughtMap[i]=0;} else { BoughtMap[i]=PlayerPrefs.GetInt("BoughtMap"+i);} 	}
+		for (int i = 0; i < BoughtMap.Length; i++) { if (!PlayerPrefs.HasKey("BoughtMap"+i)){PlayerPrefs.SetInt("BoughtMap"+i,0); BoughtMap[i]=0;} else { BoughtMap[i]=PlayerPrefs.GetInt("BoughtMap"+i);} 	}
 
-		for(int i = 0; i < 10; i++){ if (!PlayerPrefs.HasKey("BoughtCar"+i)){ PlayerPrefs.SetInt("BoughtCar"+i,0); BoughtCar[i]=0; } else { BoughtCar[i]=PlayerPrefs.GetInt("BoughtCar"+i);} } 
+		for(int i = 0; i < BoughtCar.Length; i++){ if (!PlayerPrefs.HasKey("BoughtCar"+i)){ PlayerPrefs.SetInt("BoughtCar"+i,0); BoughtCar[i]=0; } else { BoughtCar[i]=PlayerPrefs.GetInt("BoughtCar"+i);} } 
 		BoughtCar[0]=1; PlayerPrefs.SetInt("BoughtCar"+0,1);
 
 		btn_UpGrade.onClick.AddListener(() => { if (BoughtCar[currCar] == 1) { GradePanel.SetActive(!GradePanel.active); } });
-		for (int i = 1; i < 4; i++) 
+		for (int i = 1; i < BoughtMap.Length; i++) 
 		{if (PlayerPrefs.GetInt("BoughtMap"+i)==1) 
 		{lockers[i-1].SetActive(false);}}
 
